@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace BrimeVik
+{
+    public partial class App : Application
+    {
+    }
+}
