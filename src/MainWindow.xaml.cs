@@ -1279,9 +1279,6 @@ namespace BrimeVik
             }
         }
 
-        /// <summary>
-        /// TDG, TDCG and THCG are never filled here, so those series stay empty.
-        /// </summary>
         private void AddSampleToChart(Sample sample)
         {           
             AddDataToSeries(sample.SampledDate, sample.H2, H2);
@@ -1293,6 +1290,9 @@ namespace BrimeVik
             AddDataToSeries(sample.SampledDate, sample.N2, N2);
             AddDataToSeries(sample.SampledDate, sample.CO, CO);
             AddDataToSeries(sample.SampledDate, sample.CO2, CO2);
+            AddDataToSeries(sample.SampledDate, sample.TDG, TDG);
+            AddDataToSeries(sample.SampledDate, sample.TDCG, TDCG);
+            AddDataToSeries(sample.SampledDate, sample.THCG, THCG);
             AddDataToSeries(sample.SampledDate, sample.TopOilTemperature, OilTemp);
         }
 
