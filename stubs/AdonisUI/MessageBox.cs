@@ -6,7 +6,6 @@ namespace AdonisUI.Controls
 {
     public enum MessageBoxImage
     {
-        None,
         Information,
         Error
     }
@@ -39,12 +38,7 @@ namespace AdonisUI.Controls
     {
         public static void Show(MessageBoxModel model)
         {
-            var icon = model.Icon switch
-            {
-                MessageBoxImage.Information => System.Windows.MessageBoxImage.Information,
-                MessageBoxImage.Error => System.Windows.MessageBoxImage.Error,
-                _ => System.Windows.MessageBoxImage.None
-            };
+            var icon = model.Icon == MessageBoxImage.Error ? System.Windows.MessageBoxImage.Error : System.Windows.MessageBoxImage.Information;
             System.Windows.MessageBox.Show(model.Text, model.Caption, System.Windows.MessageBoxButton.OK, icon);
         }
     }
