@@ -327,6 +327,9 @@ namespace BrimeVik
             {
                 LoadResources(e.AddedItems[0] as string);
                 SetResources();
+                // Saved, so the next start loads the language chosen here.
+                BrimeVik.Properties.Settings.Default.Language = e.AddedItems[0] as string;
+                BrimeVik.Properties.Settings.Default.Save();
             }
         }
 
