@@ -824,7 +824,7 @@ namespace BrimeVik
             double[] alphaRatesLtrCOver1yr = { 100, 110, 150, 90, 1, 900, 10000 };
 
             double[] alphaRatesMsBonWay79 = { 40, 20, 15, 50, 2, 500, 5000 };
-            double[] alphaRatesMsConWay79 = { 40, 20, 15, 25, 2, 500, 35000 };
+            double[] alphaRatesMsConWay79 = { 40, 20, 15, 25, 2, 500, 3500 };
 
             double[] alphaRatesLtrBonWay79 = { 40, 20, 15, 60, 2, 500, 5500 };
             double[] alphaRatesLtrConWay79 = { 40, 20, 15, 60, 2, 500, 5500 };
@@ -1292,7 +1292,8 @@ namespace BrimeVik
             //H2+C2H2/TDGC-CO
             foreach (var limit in relH2TdgcCo)
             {
-                if (h2c2h2 <= limit)
+                // A ratio left at 0 was not computed, so it scores no points.
+                if (h2c2h2 > 0 && h2c2h2 <= limit)
                 {
                     simm++;
                     printElements = true;

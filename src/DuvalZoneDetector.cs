@@ -18,6 +18,7 @@ namespace BrimeVik
         private const int C2H2 = 4;
         private const int C2H4 = 3;
         private const int C2H6 = 2;
+        [ThreadStatic]
         private static double[][] pentagonSummits;
 
         /// <summary>
@@ -541,8 +542,8 @@ namespace BrimeVik
         {
             get
             {
-                // Lazily built and not locked, so concurrent first calls may each build the table;
-                // every build produces the same values.
+                // Lazily built once per thread, so no thread reads a table another is still
+                // filling.
                 if (pentagonSummits == null)//Lazy loaded: Initializes the pentagon's summits table (first one is at 90°, next 4 at an angle difference of 72° each)
                 {
                     pentagonSummits = new double[5][];

@@ -697,9 +697,16 @@ namespace BrimeVik
             cbTHCG.Content = GetString("THCG", "THCG");
 
             // Fault texts are rebuilt from the stored enum values, so existing samples switch
-            // language without being diagnosed again.
+            // language without being diagnosed again. A sample under every limit, or not on a
+            // mineral-oil transformer, has no enum value for some columns and is diagnosed again.
             foreach (var sample in samples)
             {
+                if (!(sample.H2 >= 50 || sample.CH4 >= 38 || sample.C2H2 >= 3 || sample.C2H4 >= 38 || sample.C2H6 >= 38)
+                    || cbTransformerType.SelectedIndex != 1 || cbOilType.SelectedIndex != 1)
+                {
+                    CalculateDiagnostic(sample);
+                    continue;
+                }
                 sample.KeyGasFault = GetString(sample.KeyGasFaultType.ToString(), "Missing Resource");
                 sample.DoernenburgFault = GetString(sample.DoernenburgFaultType.ToString(), "Missing Resource");
                 sample.RogersGasRatiosFault = GetString(sample.RogersGasRatiosFaultType.ToString(), "Missing Resource");
@@ -957,50 +964,51 @@ namespace BrimeVik
 
             for (int i = 0; i < samples.Count; i++)
             {
-                // The cast throws if any window sample lacks this gas value.
-                y[i] = (double)samples[i].H2;
+                // A window sample lacking this gas makes the rate NaN, which reaches no limit, as a
+                // missing gas gives a null variation.
+                y[i] = samples[i].H2 ?? double.NaN;
             }
 
             sample.H2rate = CalculateLinearRegression(x, y);
 
             for (int i = 0; i < samples.Count; i++)
             {
-                y[i] = (double)samples[i].CH4;
+                y[i] = samples[i].CH4 ?? double.NaN;
             }
 
             sample.CH4rate = CalculateLinearRegression(x, y);
 
             for (int i = 0; i < samples.Count; i++)
             {
-                y[i] = (double)samples[i].C2H4;
+                y[i] = samples[i].C2H4 ?? double.NaN;
             }
 
             sample.C2H4rate = CalculateLinearRegression(x, y);
 
             for (int i = 0; i < samples.Count; i++)
             {
-                y[i] = (double)samples[i].C2H6;
+                y[i] = samples[i].C2H6 ?? double.NaN;
             }
 
             sample.C2H6rate = CalculateLinearRegression(x, y);
 
             for (int i = 0; i < samples.Count; i++)
             {
-                y[i] = (double)samples[i].C2H2;
+                y[i] = samples[i].C2H2 ?? double.NaN;
             }
 
             sample.C2H2rate = CalculateLinearRegression(x, y);
 
             for (int i = 0; i < samples.Count; i++)
             {
-                y[i] = (double)samples[i].CO;
+                y[i] = samples[i].CO ?? double.NaN;
             }
 
             sample.COrate = CalculateLinearRegression(x, y);
 
             for (int i = 0; i < samples.Count; i++)
             {
-                y[i] = (double)samples[i].CO2;
+                y[i] = samples[i].CO2 ?? double.NaN;
             }
 
             sample.CO2rate = CalculateLinearRegression(x, y);
@@ -1111,8 +1119,8 @@ namespace BrimeVik
                 }
                 else
                 {
-                    // The enum type fields are not reset, so SetResources can later bring back the
-                    // previous fault text after a language change.
+                    // The enum type fields are not reset, so SetResources diagnoses such a sample
+                    // again instead of rebuilding its texts from them.
                     sample.DoernenburgFault = sample.RogersGasRatiosFault = sample.IEC60599GasRatiosFault = sample.KeyGasFault = GetString("NoExLimit", "No Exceeded Limit");
                 }
             }

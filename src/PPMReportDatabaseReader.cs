@@ -187,6 +187,7 @@ public class PPMReportDatabaseReader
             if (key != null)
             { 
                 var dbFile = key.GetValue("Database File");
+                key.Dispose();
                 if(dbFile == null)
                 {
                     return "PPMReportNotInstalled";
@@ -235,6 +236,7 @@ public class PPMReportDatabaseReader
         if (hiveKey != null)
         {
             RegistryKey k = hiveKey.OpenSubKey(subKey);
+            hiveKey.Dispose();
             if (k != null)
                 resultKey = k;
         }

@@ -180,19 +180,24 @@ namespace BrimeVik.Tests
             var low = new Sample { AgeTRN = 20, O2 = 12000, N2 = 60000, H2 = 100 };
             Assert.Equal(IEEE2019ConditionType.DGAStatus2, diagnostic.GetIEEE2019Condition(low, out _));
             Assert.False(low.gasLevel95th);
+
+            // 5 years with no O2/N2: the high-ratio 90th level of CO2 is 3500 (95th 5000).
+            var young = new Sample { AgeTRN = 5, CO2 = 4000 };
+            Assert.Equal(IEEE2019ConditionType.DGAStatus2, diagnostic.GetIEEE2019Condition(young, out string gases));
+            Assert.Equal("CO2", gases);
         }
 
         [Fact]
         public void GetDobleLTCCondition_ScoresTheMethodsLimits()
         {
-            // C2H2 5 is not over 10, so the ratios stay 0 and (H2+C2H2)/TDCG scores both its points.
-            var sample = new Sample { H2 = 10, CH4 = 250, C2H2 = 5, C2H4 = 100, C2H6 = 10 };
-            // Free: CH4 2 points, C2H4 1, the ratio 2: 5 points.
-            Assert.Equal(LTCEvaluation.LTCAcceptable, diagnostic.GetDobleLTCCondition(AnalysisMethod.Free, sample, out string elements));
-            Assert.Equal("CH4,C2H4,H2+C2H2/TDGC-CO", elements);
-            // Sealed: its gas limits are far higher, so only the ratio's 2 points.
+            // C2H2 5 is not over 10, so no ratio is computed and none scores.
+            var sample = new Sample { H2 = 10, CH4 = 100, C2H2 = 5, C2H4 = 100, C2H6 = 10 };
+            // Free: CH4 1 point, C2H4 1: 2 points.
+            Assert.Equal(LTCEvaluation.LTCAsNew, diagnostic.GetDobleLTCCondition(AnalysisMethod.Free, sample, out string elements));
+            Assert.Equal("CH4,C2H4", elements);
+            // Sealed: its gas limits are far higher, so no points.
             Assert.Equal(LTCEvaluation.LTCAsNew, diagnostic.GetDobleLTCCondition(AnalysisMethod.Sealed, sample, out elements));
-            Assert.Equal("H2+C2H2/TDGC-CO", elements);
+            Assert.Null(elements);
             // Vaccum: C2H4 2 points, C2H2 3, no CH4 or ratio limits; 5 tripled is 15.
             Assert.Equal(LTCEvaluation.LTCCritical, diagnostic.GetDobleLTCCondition(AnalysisMethod.Vaccum, sample, out elements));
             Assert.Equal("C2H4,C2H2", elements);
