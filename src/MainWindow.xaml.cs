@@ -701,8 +701,7 @@ namespace BrimeVik
             // mineral-oil transformer, has no enum value for some columns and is diagnosed again.
             foreach (var sample in samples)
             {
-                if (!(sample.H2 >= 50 || sample.CH4 >= 38 || sample.C2H2 >= 3 || sample.C2H4 >= 38 || sample.C2H6 >= 38)
-                    || cbTransformerType.SelectedIndex != 1 || cbOilType.SelectedIndex != 1)
+                if (!IsLimitExceeded(sample) || cbTransformerType.SelectedIndex != 1 || cbOilType.SelectedIndex != 1)
                 {
                     CalculateDiagnostic(sample);
                     continue;
@@ -1041,11 +1040,16 @@ namespace BrimeVik
             return ((n * sumOfXY) - (sumOfX * sumOfY)) / ((n * sumOfXSq) - (sumOfX * sumOfX));
         }
 
+        private static bool IsLimitExceeded(Sample sample)
+        {
+            return sample.H2 >= 50 || sample.CH4 >= 38 || sample.C2H2 >= 3 || sample.C2H4 >= 38 || sample.C2H6 >= 38;
+        }
+
         private void CalculateDiagnostic(Sample sample)
         {
             // Duval methods run only when some gas reaches its limit (H2 50, CH4 38, C2H2 3, C2H4
             // 38, C2H6 38). A null gas compares as false and never triggers.
-            if (sample.H2 >= 50 || sample.CH4 >= 38 || sample.C2H2 >= 3 || sample.C2H4 >= 38 || sample.C2H6 >= 38)
+            if (IsLimitExceeded(sample))
             {
                 List<DuvalTriangleZone> zones = diagnosticTool.GetDuvalZone(sample.H2, sample.C2H6, sample.CH4, sample.C2H2, sample.C2H4, false, false, true, (DuvalEquipmentType)cbTransformerType.SelectedIndex, (DuvalOilType)cbOilType.SelectedIndex);
                 // zones[0] is the main triangle. Entries 1 and 2 are the extra triangles (4 and 5,
@@ -1098,7 +1102,7 @@ namespace BrimeVik
             // mineral oil (index 1).
             if (cbTransformerType.SelectedIndex == 1 && cbOilType.SelectedIndex == 1)
             {
-                if (sample.H2 >= 50 || sample.CH4 >= 38 || sample.C2H2 >= 3 || sample.C2H4 >= 38 || sample.C2H6 >= 38)
+                if (IsLimitExceeded(sample))
                 {
                     // True only when all five combustible gases have values.
                     bool hasCombustibles = (sample.H2 != null && sample.C2H6 != null && sample.CH4 != null && sample.C2H2 != null && sample.C2H4 != null) ? true : false;
