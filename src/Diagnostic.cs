@@ -813,58 +813,58 @@ namespace BrimeVik
             }
 
         }
-        //Produces Gas Condition Metric (GCM) by IEEE 62071-2019 algorithm
+        //Produces Gas Condition Metric (GCM) by IEEE C57.104-2019 algorithm
         public IEEE2019ConditionType GetIEEE2019Condition(Sample sample, out string? elements)
         {
             //     {0-H2,    1-CH4,  2-C2H6, 3-C2H4, 4-C2H2,    5-CO,   6-CO2 }
-            double[] alphaRatesMsBOver1yr = { 80, 90, 90, 50, 1, 900, 9000 };
-            double[] alphaRatesMsCOver1yr = { 75, 45, 30, 20, 1, 900, 5000 };
+            double[] level90LowO2N2Under1yr = { 80, 90, 90, 50, 1, 900, 9000 };
+            double[] level90LowO2N2From1To9yr = { 75, 45, 30, 20, 1, 900, 5000 };
 
-            double[] alphaRatesLtrBOver1yr = { 75, 90, 90, 50, 1, 900, 10000 };
-            double[] alphaRatesLtrCOver1yr = { 100, 110, 150, 90, 1, 900, 10000 };
+            double[] level90LowO2N2From10To30yr = { 75, 90, 90, 50, 1, 900, 10000 };
+            double[] level90LowO2N2Over30yr = { 100, 110, 150, 90, 1, 900, 10000 };
 
-            double[] alphaRatesMsBonWay79 = { 40, 20, 15, 50, 2, 500, 5000 };
-            double[] alphaRatesMsConWay79 = { 40, 20, 15, 25, 2, 500, 3500 };
+            double[] level90HighO2N2Under1yr = { 40, 20, 15, 50, 2, 500, 5000 };
+            double[] level90HighO2N2From1To9yr = { 40, 20, 15, 25, 2, 500, 3500 };
 
-            double[] alphaRatesLtrBonWay79 = { 40, 20, 15, 60, 2, 500, 5500 };
-            double[] alphaRatesLtrConWay79 = { 40, 20, 15, 60, 2, 500, 5500 };
+            double[] level90HighO2N2From10To30yr = { 40, 20, 15, 60, 2, 500, 5500 };
+            double[] level90HighO2N2Over30yr = { 40, 20, 15, 60, 2, 500, 5500 };
 
-            double[] alphaRatesMsBonWay46 = { 200, 150, 175, 100, 2, 1100, 12500 };
-            double[] alphaRatesMsConWay46 = { 200, 100, 70, 40, 2, 1100, 7000 };
+            double[] level95LowO2N2Under1yr = { 200, 150, 175, 100, 2, 1100, 12500 };
+            double[] level95LowO2N2From1To9yr = { 200, 100, 70, 40, 2, 1100, 7000 };
 
-            double[] alphaRatesLtrBonWay46 = { 200, 150, 175, 95, 2, 1100, 14000 };
-            double[] alphaRatesLtrConWay46 = { 200, 200, 250, 175, 4, 1100, 14000 };
+            double[] level95LowO2N2From10To30yr = { 200, 150, 175, 95, 2, 1100, 14000 };
+            double[] level95LowO2N2Over30yr = { 200, 200, 250, 175, 4, 1100, 14000 };
 
-            double[] alphaRatesMsBUnder1yr = { 90, 50, 40, 100, 7, 600, 7000 };
-            double[] alphaRatesMsCUnder1yr = { 90, 60, 30, 80, 7, 600, 5000 };
+            double[] level95HighO2N2Under1yr = { 90, 50, 40, 100, 7, 600, 7000 };
+            double[] level95HighO2N2From1To9yr = { 90, 60, 30, 80, 7, 600, 5000 };
 
-            double[] alphaRatesLtrBUnder1yr = { 90, 60, 40, 125, 7, 600, 8000 };
-            double[] alphaRatesLtrCUnder1yr = { 90, 30, 40, 125, 7, 600, 8000 };
+            double[] level95HighO2N2From10To30yr = { 90, 60, 40, 125, 7, 600, 8000 };
+            double[] level95HighO2N2Over30yr = { 90, 30, 40, 125, 7, 600, 8000 };
 
-            double[] alphaVariationsMsPer90days = { 40, 40, 25, 20, 1, 250, 2500 };
-            double[] alphaVariationsMsPer365days = { 25, 10, 7, 20, 1, 175, 1750 };
+            double[] variationLimitsLowO2N2 = { 40, 40, 25, 20, 1, 250, 2500 };
+            double[] variationLimitsHighO2N2 = { 25, 10, 7, 20, 1, 175, 1750 };
 
-            double[] alphaVariationsLtrPer90days = { 50, 15, 15, 10, 0.33, 200, 1750 };
-            double[] alphaVariationsLtrPer365days = { 20, 10, 9, 7, 0.33, 100, 1000 };
+            double[] rateLimitsLowO2N2Under10Months = { 50, 15, 15, 10, 0.33, 200, 1750 };
+            double[] rateLimitsLowO2N2From10Months = { 20, 10, 9, 7, 0.33, 100, 1000 };
 
-            double[] alphaRatesMsPer90days = { 25, 4, 3, 7, 0.33, 100, 1000 };
-            double[] alphaRatesMsPer365days = { 10, 3, 2, 5, 0.33, 80, 800 };
+            double[] rateLimitsHighO2N2Under10Months = { 25, 4, 3, 7, 0.33, 100, 1000 };
+            double[] rateLimitsHighO2N2From10Months = { 10, 3, 2, 5, 0.33, 80, 800 };
 
             // A missing age counts as 0, so that sample is judged with the youngest age band.
             var ageTRN = 0.0;
             if (sample.AgeTRN.HasValue)
             {
-                ageTRN = (double)sample.AgeTRN;
+                ageTRN = sample.AgeTRN.Value;
             }
 
-            var gasLevelHigher = false;
-            var gasLev2Higher = false;
+            var gasLevel90Higher = false;
+            var gasLevel95Higher = false;
             var gasVariationHigher = false;
             var gasRateHigher = false;
 
             elements = null;
 
-            #region LTC categorizing
+            #region limit tables by O2/N2 and age
 
             double[] ppmLevels = null;
             double[] ppm95Levels = null;
@@ -880,68 +880,68 @@ namespace BrimeVik
                 // under 1.
                 if (ageTRN < 1)
                 {
-                    ppmLevels = alphaRatesMsBOver1yr;
-                    ppm95Levels = alphaRatesMsBonWay46;
+                    ppmLevels = level90LowO2N2Under1yr;
+                    ppm95Levels = level95LowO2N2Under1yr;
                 }
                 else if (ageTRN >= 1 && ageTRN < 10)
                 {
-                    ppmLevels = alphaRatesMsCOver1yr;
-                    ppm95Levels = alphaRatesMsConWay46;
+                    ppmLevels = level90LowO2N2From1To9yr;
+                    ppm95Levels = level95LowO2N2From1To9yr;
                 }
                 else if (ageTRN >= 10 && ageTRN <= 30)
                 {
-                    ppmLevels = alphaRatesLtrBOver1yr;
-                    ppm95Levels = alphaRatesLtrBonWay46;
+                    ppmLevels = level90LowO2N2From10To30yr;
+                    ppm95Levels = level95LowO2N2From10To30yr;
                 }
                 else if (ageTRN > 30)
                 {
-                    ppmLevels = alphaRatesLtrCOver1yr;
-                    ppm95Levels = alphaRatesLtrConWay46;
+                    ppmLevels = level90LowO2N2Over30yr;
+                    ppm95Levels = level95LowO2N2Over30yr;
                 }
-                varLevels = alphaVariationsMsPer90days;
+                varLevels = variationLimitsLowO2N2;
 
                 // An interval under 10 months uses the 90-day rate limits, and anything longer
                 // uses the 365-day limits.
                 if (sample.RateIntervalInMonths < 10)/* < 10MO */
                 {
-                    ratesLevels = alphaVariationsLtrPer90days;
+                    ratesLevels = rateLimitsLowO2N2Under10Months;
                 }
                 else
                 {
-                    ratesLevels = alphaVariationsLtrPer365days;
+                    ratesLevels = rateLimitsLowO2N2From10Months;
                 }
             }
             else
             {
                 if (ageTRN < 1)
                 {
-                    ppmLevels = alphaRatesMsBonWay79;
-                    ppm95Levels = alphaRatesMsBUnder1yr;
+                    ppmLevels = level90HighO2N2Under1yr;
+                    ppm95Levels = level95HighO2N2Under1yr;
                 }
                 else if (ageTRN >= 1 && ageTRN < 10)
                 {
-                    ppmLevels = alphaRatesMsConWay79;
-                    ppm95Levels = alphaRatesMsCUnder1yr;
+                    ppmLevels = level90HighO2N2From1To9yr;
+                    ppm95Levels = level95HighO2N2From1To9yr;
                 }
                 else if (ageTRN >= 10 && ageTRN <= 30)
                 {
-                    ppmLevels = alphaRatesLtrBonWay79;
-                    ppm95Levels = alphaRatesLtrBUnder1yr;
+                    ppmLevels = level90HighO2N2From10To30yr;
+                    ppm95Levels = level95HighO2N2From10To30yr;
                 }
                 else if (ageTRN > 30)
                 {
-                    ppmLevels = alphaRatesLtrConWay79;
-                    ppm95Levels = alphaRatesLtrCUnder1yr;
+                    ppmLevels = level90HighO2N2Over30yr;
+                    ppm95Levels = level95HighO2N2Over30yr;
                 }
 
-                varLevels = alphaVariationsMsPer365days;
+                varLevels = variationLimitsHighO2N2;
                 if (sample.RateIntervalInMonths < 10)/* < 10MO */
                 {
-                    ratesLevels = alphaRatesMsPer90days;
+                    ratesLevels = rateLimitsHighO2N2Under10Months;
                 }
                 else
                 {
-                    ratesLevels = alphaRatesMsPer365days;
+                    ratesLevels = rateLimitsHighO2N2From10Months;
                 }
             }
             #endregion
@@ -955,11 +955,11 @@ namespace BrimeVik
                 elements = FormatConditionGases(elements, "H2");
                 if (sample.H2 >= ppmLevels[(int)GasPos.PosH2])
                 {
-                    gasLevelHigher = true;
+                    gasLevel90Higher = true;
                 }
                 if (sample.H2 >= ppm95Levels[(int)GasPos.PosH2])
                 {
-                    gasLev2Higher = true;
+                    gasLevel95Higher = true;
                 }
                 if (sample.H2var >= varLevels[(int)GasPos.PosH2])
                 {
@@ -977,11 +977,11 @@ namespace BrimeVik
                 elements = FormatConditionGases(elements, "CH4");
                 if (sample.CH4 >= ppmLevels[(int)GasPos.PosCH4])
                 {
-                    gasLevelHigher = true;
+                    gasLevel90Higher = true;
                 }
                 if (sample.CH4 >= ppm95Levels[(int)GasPos.PosCH4])
                 {
-                    gasLev2Higher = true;
+                    gasLevel95Higher = true;
                 }
                 if (sample.CH4var >= varLevels[(int)GasPos.PosCH4])
                 {
@@ -999,11 +999,11 @@ namespace BrimeVik
                 elements = FormatConditionGases(elements, "C2H6");
                 if (sample.C2H6 >= ppmLevels[(int)GasPos.PosC2H6])
                 {
-                    gasLevelHigher = true;
+                    gasLevel90Higher = true;
                 }
                 if (sample.C2H6 >= ppm95Levels[(int)GasPos.PosC2H6])
                 {
-                    gasLev2Higher = true;
+                    gasLevel95Higher = true;
                 }
                 if (sample.C2H6var >= varLevels[(int)GasPos.PosC2H6])
                 {
@@ -1021,11 +1021,11 @@ namespace BrimeVik
                 elements = FormatConditionGases(elements, "C2H4");
                 if (sample.C2H4 >= ppmLevels[(int)GasPos.PosC2H4])
                 {
-                    gasLevelHigher = true;
+                    gasLevel90Higher = true;
                 }
                 if (sample.C2H4 >= ppm95Levels[(int)GasPos.PosC2H4])
                 {
-                    gasLev2Higher = true;
+                    gasLevel95Higher = true;
                 }
                 if (sample.C2H4var >= varLevels[(int)GasPos.PosC2H4])
                 {
@@ -1043,11 +1043,11 @@ namespace BrimeVik
                 elements = FormatConditionGases(elements, "C2H2");
                 if (sample.C2H2 >= ppmLevels[(int)GasPos.PosC2H2])
                 {
-                    gasLevelHigher = true;
+                    gasLevel90Higher = true;
                 }
                 if (sample.C2H2 >= ppm95Levels[(int)GasPos.PosC2H2])
                 {
-                    gasLev2Higher = true;
+                    gasLevel95Higher = true;
                 }
                 if (sample.C2H2var >= varLevels[(int)GasPos.PosC2H2])
                 {
@@ -1065,11 +1065,11 @@ namespace BrimeVik
                 elements = FormatConditionGases(elements, "CO");
                 if (sample.CO >= ppmLevels[(int)GasPos.PosCO])
                 {
-                    gasLevelHigher = true;
+                    gasLevel90Higher = true;
                 }
                 if (sample.CO >= ppm95Levels[(int)GasPos.PosCO])
                 {
-                    gasLev2Higher = true;
+                    gasLevel95Higher = true;
                 }
                 if (sample.COvar >= varLevels[(int)GasPos.PosCO])
                 {
@@ -1087,11 +1087,11 @@ namespace BrimeVik
                 elements = FormatConditionGases(elements, "CO2");
                 if (sample.CO2 >= ppmLevels[(int)GasPos.PosCO2])
                 {
-                    gasLevelHigher = true;
+                    gasLevel90Higher = true;
                 }
                 if (sample.CO2 >= ppm95Levels[(int)GasPos.PosCO2])
                 {
-                    gasLev2Higher = true;
+                    gasLevel95Higher = true;
                 }
                 if (sample.CO2var >= varLevels[(int)GasPos.PosCO2])
                 {
@@ -1105,17 +1105,17 @@ namespace BrimeVik
             #endregion
 
             //registering computed detailed concentrations
-            sample.gasLevel90th = gasLevelHigher;
-            sample.gasLevel95th = gasLev2Higher;
+            sample.gasLevel90th = gasLevel90Higher;
+            sample.gasLevel95th = gasLevel95Higher;
             sample.gasVariation = gasVariationHigher;
             sample.gasRate = gasRateHigher;
 
             //producing final result
-            if (gasLev2Higher || gasRateHigher)
+            if (gasLevel95Higher || gasRateHigher)
             {
                 return IEEE2019ConditionType.DGAStatus3;
             }
-            else if (gasLevelHigher || gasVariationHigher)
+            else if (gasLevel90Higher || gasVariationHigher)
             {
                 return IEEE2019ConditionType.DGAStatus2;
             }
