@@ -141,12 +141,12 @@ namespace BrimeVik
             #region checking validity
             double[] keyGasLevel1 =
             {
-                100,//(double)H2
-                120,//(double)CH4
-                65,//(double)C2H6
-                50,//(double)C2H4
-                35,//(double)C2H2
-                350				//(double)CO
+                100,//H2
+                120,//CH4
+                65,//C2H6
+                50,//C2H4
+                35,//C2H2
+                350				//CO
             };
             // A sample counts for analysis only if one of H2, CH4, C2H2 or C2H4 exceeds twice its
             // level and CO or C2H6 exceeds its own level. For example, H2 = 250 (over 2×100) with
@@ -805,11 +805,11 @@ namespace BrimeVik
             // = null so the first name has no leading comma.
             if (elements == null)
             {
-                return elements = gas;
+                return gas;
             }
             else
             {
-                return elements += ',' + gas;
+                return elements + ',' + gas;
             }
 
         }
@@ -1124,71 +1124,71 @@ namespace BrimeVik
                 return IEEE2019ConditionType.DGAStatus1;
             }
         }
-        //Gets 'Double Layer LTC' interpretation type
+        //Gets 'Doble LTC' interpretation type
         public LTCEvaluation GetDobleLTCCondition(AnalysisMethod analysisMethod, Sample sample, out string elements)
         {
             #region init limit arrays
 
             double[] ch4LimitsPpm = null;
-            double[] c2h4LimitPpm = null;
+            double[] c2h4LimitsPpm = null;
             double[] c2h2LimitsPpm = null;
 
             double[] relC2H4C2H2 = null;
             double[] relH2TdgcCo = null;
-            double[] relCH4C2H4 = null;
+            double[] relCH4C2H2 = null;
 
             // Vaccum has no ratio limits, so only the four C2H4 and four C2H2 levels score there.
             // Its points are tripled so they reach the same 3/6/9/12 scale as the other methods.
-            int vaccumIndex = 1;
+            int pointsMultiplier = 1;
 
             switch (analysisMethod)
             {
                 case AnalysisMethod.Free:
                     ch4LimitsPpm = new double[] { 100, 250 };
-                    c2h4LimitPpm = new double[] { 100, 250 };
+                    c2h4LimitsPpm = new double[] { 100, 250 };
                     c2h2LimitsPpm = new double[] { 200, 500 };
 
                     // The value 3 appears twice, so a ratio of 3 or more scores two points for
                     // that single limit.
                     relC2H4C2H2 = new double[] { 0.5, 1, 1.5, 3, 3 };
                     relH2TdgcCo = new double[] { 0.5, 0.3 };
-                    relCH4C2H4 = new double[] { 0.8, 2 };
+                    relCH4C2H2 = new double[] { 0.8, 2 };
 
-                    vaccumIndex = 1;
+                    pointsMultiplier = 1;
                     break;
                 case AnalysisMethod.Sealed:
                     ch4LimitsPpm = new double[] { 500, 2000 };
-                    c2h4LimitPpm = new double[] { 1000, 2500 };
+                    c2h4LimitsPpm = new double[] { 1000, 2500 };
                     c2h2LimitsPpm = new double[] { 2000, 5000 };
 
                     relC2H4C2H2 = new double[] { 0.8, 1, 1.5, 3, 3 };
                     relH2TdgcCo = new double[] { 0.5, 0.3 };
-                    relCH4C2H4 = new double[] { 0.8, 2 };
+                    relCH4C2H2 = new double[] { 0.8, 2 };
 
-                    vaccumIndex = 1;
+                    pointsMultiplier = 1;
                     break;
                 case AnalysisMethod.Vaccum:
                     ch4LimitsPpm = new double[] { };
-                    c2h4LimitPpm = new double[] { 50, 100, 250, 500 };
+                    c2h4LimitsPpm = new double[] { 50, 100, 250, 500 };
                     c2h2LimitsPpm = new double[] { 1, 3, 5, 10 };
 
                     relC2H4C2H2 = new double[] { };
                     relH2TdgcCo = new double[] { };
-                    relCH4C2H4 = new double[] { };
+                    relCH4C2H2 = new double[] { };
 
-                    vaccumIndex = 3;
+                    pointsMultiplier = 3;
                     break;
                 case AnalysisMethod.Unknown:
                 default:
                     ch4LimitsPpm = new double[] { 75, 150 };
-                    c2h4LimitPpm = new double[] { 150, 300 };
+                    c2h4LimitsPpm = new double[] { 150, 300 };
                     c2h2LimitsPpm = new double[] { 1200, 2500 };
 
                     relC2H4C2H2 = new double[] { 0.8, 1, 1.5, 3, 3 };
                     relH2TdgcCo = new double[] { 0.5, 0.3 };
-                    relCH4C2H4 = new double[] { 0.8, 2 };
+                    relCH4C2H2 = new double[] { 0.8, 2 };
 
-                    vaccumIndex = 1;
+                    pointsMultiplier = 1;
                     break;
             }
             #endregion
@@ -1197,7 +1197,7 @@ namespace BrimeVik
             var c2h4c2h2 = 0.0;
             var h2c2h2 = 0.0;
             var ch4c2h2 = 0.0;
-            var simm = 0;
+            var points = 0;
             elements = null;
 
             // The ratios are computed only when C2H2 is over 10 ppm. Otherwise they stay 0.
@@ -1230,7 +1230,7 @@ namespace BrimeVik
                 {
                     if (sample.CH4 >= limit)
                     {
-                        simm++;
+                        points++;
                         printElements = true;
                     }
                 }
@@ -1242,13 +1242,13 @@ namespace BrimeVik
             }
 
             //C2H4
-            foreach (var limit in c2h4LimitPpm)
+            foreach (var limit in c2h4LimitsPpm)
             {
                 if (sample.C2H4 != null)
                 {
                     if (sample.C2H4 >= limit)
                     {
-                        simm++;
+                        points++;
                         printElements = true;
                     }
                 }
@@ -1265,7 +1265,7 @@ namespace BrimeVik
                 {
                     if (sample.C2H2 >= limit)
                     {
-                        simm++;
+                        points++;
                         printElements = true;
                     }
                 }
@@ -1280,7 +1280,7 @@ namespace BrimeVik
             {
                 if (c2h4c2h2 >= limit)
                 {
-                    simm++;
+                    points++;
                     printElements = true;
                 }
             }
@@ -1295,7 +1295,7 @@ namespace BrimeVik
                 // A ratio left at 0 was not computed, so it scores no points.
                 if (h2c2h2 > 0 && h2c2h2 <= limit)
                 {
-                    simm++;
+                    points++;
                     printElements = true;
                 }
             }
@@ -1305,11 +1305,11 @@ namespace BrimeVik
                 printElements = false;
             }
             //CH4/C2H2
-            foreach (var limit in relCH4C2H4)
+            foreach (var limit in relCH4C2H2)
             {
                 if (ch4c2h2 >= limit)
                 {
-                    simm++;
+                    points++;
                     printElements = true;
                 }
             }
@@ -1320,20 +1320,20 @@ namespace BrimeVik
                 printElements = false;
             }
             //criteria applying
-            simm = simm * vaccumIndex;
-            if (simm >= 12)
+            points = points * pointsMultiplier;
+            if (points >= 12)
             {
                 return LTCEvaluation.LTCCritical;
             }
-            else if (simm >= 9)
+            else if (points >= 9)
             {
                 return LTCEvaluation.LTCWarning;
             }
-            else if (simm >= 6)
+            else if (points >= 6)
             {
                 return LTCEvaluation.LTCCaution;
             }
-            else if (simm >= 3)
+            else if (points >= 3)
             {
                 return LTCEvaluation.LTCAcceptable;
             }
