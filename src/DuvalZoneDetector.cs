@@ -425,7 +425,7 @@ namespace BrimeVik
         public static DuvalTriangleZone FindCentroid(DuvalPentagonZone[] zoneInformations, double? h2, double? ch4, double? c2h2, double? c2h4, double? c2h6)
         {
             double x, y;
-            Dictionary<int, double?> weightScales = new Dictionary<int, double?>();
+            Dictionary<int, double> weightScales = new Dictionary<int, double>();
 
             weightScales.Add(H2, h2.Value);
             weightScales.Add(C2H6, c2h6.Value);
@@ -440,7 +440,7 @@ namespace BrimeVik
             //Calculates the scale for each weightScales keys
             foreach (int sourceIndex in weightScales.Keys)
             {
-                double value = weightScales[sourceIndex].Value;
+                double value = weightScales[sourceIndex];
                 if (value == 0)
                 {
                     //This prevents the area of the pentagon from collapsing to zero due to zero weighting
@@ -449,42 +449,42 @@ namespace BrimeVik
                 totalWeight += value;
             }
 
-            int listIndex = 2;
-            int cosZone = 0;
-            int senZone = 1;
+            int indexOrder = 2;
+            int indexCos = 0;
+            int indexSin = 1;
 
             foreach (int sourceIndex in weightScales.Keys)//Iterate the weightScales keys (hence, we will iterate "x" 5 times) 
             {
-                double weight = weightScales[sourceIndex].Value;
+                double weight = weightScales[sourceIndex];
                 if (weight == 0)
                 {
                     //This prevents the area of the pentagon from collapsing to zero due to zero weighting
                     weight = 0.1;
                 }
                 // Share in percent, for example 10 out of a total of 50 gives 20.
-                double weightValue = ((((weight) / (totalWeight)) * 100.0));//Calculate the weight
+                double weightValue = weight / totalWeight * 100.0;//Calculate the weight
                 // The third column of a PentagonSummits row gives the position in summits, so
                 // vertices come out in polygon order whatever the order of the keys.
-                if (summits[(int)PentagonSummits[sourceIndex][2]] == null)
+                if (summits[(int)PentagonSummits[sourceIndex][indexOrder]] == null)
                 {
-                    summits[(int)PentagonSummits[sourceIndex][2]] = new double[3];
+                    summits[(int)PentagonSummits[sourceIndex][indexOrder]] = new double[3];
                 }
-                summits[(int)PentagonSummits[sourceIndex][listIndex]][x_] = (weightValue * PentagonSummits[sourceIndex][cosZone]);
-                summits[(int)PentagonSummits[sourceIndex][listIndex]][y_] = (weightValue * PentagonSummits[sourceIndex][senZone]);
-                summits[(int)PentagonSummits[sourceIndex][listIndex]][z] = (weightValue);
+                summits[(int)PentagonSummits[sourceIndex][indexOrder]][x_] = (weightValue * PentagonSummits[sourceIndex][indexCos]);
+                summits[(int)PentagonSummits[sourceIndex][indexOrder]][y_] = (weightValue * PentagonSummits[sourceIndex][indexSin]);
+                summits[(int)PentagonSummits[sourceIndex][indexOrder]][z] = (weightValue);
             }
 
             // Shoelace formula: half the sum of cross products gives the signed area of the
             // weighted pentagon.
-            double determinants = 0;
+            double area = 0;
 
             for (int i = 0; i < 5; i++)
             {
                 int next = (i + 1) % 5;//Ex: (1)%5=1, (2)%5=2, (3)%5=3, (4)%5=4, (5)%5=0 (position 4 is the last one)
-                determinants += (summits[i][x_] * summits[next][y_] - summits[next][x_] * summits[i][y_]);
+                area += (summits[i][x_] * summits[next][y_] - summits[next][x_] * summits[i][y_]);
             }
 
-            determinants /= 2.0;
+            area /= 2.0;
 
             x = 0;
             y = 0;
@@ -501,8 +501,8 @@ namespace BrimeVik
 
             // Centroid = sum((xi+xj)*cross) / (6*area). Because every weight is at least 0.1, the
             // area cannot be zero.
-            x /= (6.0 * determinants);
-            y /= (6.0 * determinants);
+            x /= (6.0 * area);
+            y /= (6.0 * area);
 
             bool isPointInsidePolygon = false;
             DuvalPentagonZone pentagon;
@@ -527,9 +527,9 @@ namespace BrimeVik
                     j = i;
                 }
 
-                // The flag is never reset between zones, so an odd count carried over from an
-                // earlier zone affects the later ones. The first zone found with the flag set is
-                // returned.
+                // A zone that does not hold the point crosses the ray an even number of times, so
+                // the flag is false again when the next zone starts. The first zone found with the
+                // flag set is returned.
                 if (isPointInsidePolygon)
                 {
                     return zoneInformations[k].Name;
@@ -547,35 +547,35 @@ namespace BrimeVik
                 if (pentagonSummits == null)//Lazy loaded: Initializes the pentagon's summits table (first one is at 90°, next 4 at an angle difference of 72° each)
                 {
                     pentagonSummits = new double[5][];
-                    int indexAngle = 0;//angle index
+                    int indexCos = 0;//cosine index
                     int indexSin = 1;//sine index
-                    int z = 2;//z (weight) index
-                    pentagonSummits[0] = new double[3];
-                    // The rows are indexed by the gas constants: H2 at 90°, C2H6 at 18°, CH4 at
-                    // -54°, C2H4 at 234°, C2H2 at 162°.
-                    pentagonSummits[0][indexAngle] = Math.Cos(Math.PI / 2);//90° * (2π /360) = π/2
-                    pentagonSummits[0][indexSin] = Math.Sin(Math.PI / 2);//90° * (2π /360) = π/2
-                    pentagonSummits[0][z] = 0;
+                    int indexOrder = 2;//polygon order index
+                    pentagonSummits[H2] = new double[3];
+                    // The rows are indexed by the gas constants: H2 at 90°, C2H2 at 18°, C2H4 at
+                    // -54°, CH4 at 234°, C2H6 at 162°.
+                    pentagonSummits[H2][indexCos] = Math.Cos(Math.PI / 2);//90° * (2π /360) = π/2
+                    pentagonSummits[H2][indexSin] = Math.Sin(Math.PI / 2);//90° * (2π /360) = π/2
+                    pentagonSummits[H2][indexOrder] = 0;
 
-                    pentagonSummits[4] = new double[3];
-                    pentagonSummits[4][indexAngle] = Math.Cos(18 * (Math.PI / 180));//°=18  * (2π/360) = 0.314159265358979
-                    pentagonSummits[4][indexSin] = Math.Sin(18 * (Math.PI / 180));//°=18  * (2π/360) = 0.314159265358979
-                    pentagonSummits[4][z] = 1;
+                    pentagonSummits[C2H2] = new double[3];
+                    pentagonSummits[C2H2][indexCos] = Math.Cos(18 * (Math.PI / 180));//°=18  * (2π/360) = 0.314159265358979
+                    pentagonSummits[C2H2][indexSin] = Math.Sin(18 * (Math.PI / 180));//°=18  * (2π/360) = 0.314159265358979
+                    pentagonSummits[C2H2][indexOrder] = 1;
 
-                    pentagonSummits[3] = new double[3];
-                    pentagonSummits[3][indexAngle] = Math.Cos(54 * (Math.PI / 180));//°=54  * (2π/360) = 0.942477796076938;
-                    pentagonSummits[3][indexSin] = -Math.Sin(54 * (Math.PI / 180));//°=54  * (2π/360) = 0.942477796076938;
-                    pentagonSummits[3][z] = 2;
+                    pentagonSummits[C2H4] = new double[3];
+                    pentagonSummits[C2H4][indexCos] = Math.Cos(54 * (Math.PI / 180));//°=54  * (2π/360) = 0.942477796076938;
+                    pentagonSummits[C2H4][indexSin] = -Math.Sin(54 * (Math.PI / 180));//°=54  * (2π/360) = 0.942477796076938;
+                    pentagonSummits[C2H4][indexOrder] = 2;
 
-                    pentagonSummits[1] = new double[3];
-                    pentagonSummits[1][indexAngle] = -Math.Cos(54 * (Math.PI / 180));
-                    pentagonSummits[1][indexSin] = -Math.Sin(54 * (Math.PI / 180));
-                    pentagonSummits[1][z] = 3;
+                    pentagonSummits[CH4] = new double[3];
+                    pentagonSummits[CH4][indexCos] = -Math.Cos(54 * (Math.PI / 180));
+                    pentagonSummits[CH4][indexSin] = -Math.Sin(54 * (Math.PI / 180));
+                    pentagonSummits[CH4][indexOrder] = 3;
 
-                    pentagonSummits[2] = new double[3];
-                    pentagonSummits[2][indexAngle] = -Math.Cos(-18 * (Math.PI / 180));
-                    pentagonSummits[2][indexSin] = Math.Sin(18 * (Math.PI / 180));
-                    pentagonSummits[2][z] = 4;
+                    pentagonSummits[C2H6] = new double[3];
+                    pentagonSummits[C2H6][indexCos] = -Math.Cos(-18 * (Math.PI / 180));
+                    pentagonSummits[C2H6][indexSin] = Math.Sin(18 * (Math.PI / 180));
+                    pentagonSummits[C2H6][indexOrder] = 4;
                 }
                 return pentagonSummits;
             }
