@@ -503,7 +503,7 @@ namespace BrimeVik
                     // First throws when no series has that id, for example TDG, TDCG or THCG if
                     // they are absent. The empty catch below swallows it, and the plot keeps its
                     // previous state.
-                    QuatavexDataModel.Series.Cast<IDLineSeries>().First(x => x.SeriesId == cbname).IsVisible = ((CheckBox)sender).IsChecked.Value;
+                    QuatavexDataModel.Series.First(x => x.SeriesId == cbname).IsVisible = ((CheckBox)sender).IsChecked.Value;
                     InvalidatePlot();
                 }
             }
@@ -800,7 +800,7 @@ namespace BrimeVik
             
             if (cbEquipment.SelectedItem is QuatavexAsset)
             {
-                PlotModel aM = new PlotModel();
+                PlotModel model = new PlotModel();
 
                 H2 = new Collection<DateValue>();
                 // seriesColl gets new collections appended on every call and is never cleared
@@ -831,24 +831,24 @@ namespace BrimeVik
                 OilTemp = new Collection<DateValue>();
                 seriesColl.Add(OilTemp);
 
-                CreateSeries(aM, "H2", Color.FromSDColor(System.Drawing.Color.Red), H2, cbH2);
-                CreateSeries(aM, "CH4", Color.FromSDColor(System.Drawing.Color.Brown), CH4, cbCH4);
-                CreateSeries(aM, "C2H2", Color.FromSDColor(System.Drawing.Color.Yellow), C2H2, cbC2H2);
-                CreateSeries(aM, "C2H4", Color.FromSDColor(System.Drawing.Color.Purple), C2H4, cbC2H4);
-                CreateSeries(aM, "C2H6", Color.FromSDColor(System.Drawing.Color.Blue), C2H6, cbC2H6);
-                CreateSeries(aM, "O2", Color.FromSDColor(System.Drawing.Color.Green), O2, cbO2);
-                CreateSeries(aM, "N2", Color.FromSDColor(System.Drawing.Color.Silver), N2, cbN2);
-                CreateSeries(aM, "CO", Color.FromSDColor(System.Drawing.Color.Orange), CO, cbCO);
-                CreateSeries(aM, "CO2", Color.FromSDColor(System.Drawing.Color.DeepPink), CO2, cbCO2);
+                CreateSeries(model, "H2", Color.FromSDColor(System.Drawing.Color.Red), H2, cbH2);
+                CreateSeries(model, "CH4", Color.FromSDColor(System.Drawing.Color.Brown), CH4, cbCH4);
+                CreateSeries(model, "C2H2", Color.FromSDColor(System.Drawing.Color.Yellow), C2H2, cbC2H2);
+                CreateSeries(model, "C2H4", Color.FromSDColor(System.Drawing.Color.Purple), C2H4, cbC2H4);
+                CreateSeries(model, "C2H6", Color.FromSDColor(System.Drawing.Color.Blue), C2H6, cbC2H6);
+                CreateSeries(model, "O2", Color.FromSDColor(System.Drawing.Color.Green), O2, cbO2);
+                CreateSeries(model, "N2", Color.FromSDColor(System.Drawing.Color.Silver), N2, cbN2);
+                CreateSeries(model, "CO", Color.FromSDColor(System.Drawing.Color.Orange), CO, cbCO);
+                CreateSeries(model, "CO2", Color.FromSDColor(System.Drawing.Color.DeepPink), CO2, cbCO2);
                 // The series order here sets the legend order, which is not the order of the check
                 // boxes.
-                CreateSeries(aM, "OilTemp", Color.FromSDColor(System.Drawing.Color.Firebrick), OilTemp, cbOilTemp);
-                CreateSeries(aM, "TDG", Color.FromSDColor(System.Drawing.Color.MediumSeaGreen), TDG, cbTDG);
-                CreateSeries(aM, "TDCG", Color.FromSDColor(System.Drawing.Color.MediumVioletRed), TDCG, cbTDCG);
-                CreateSeries(aM, "THCG", Color.FromSDColor(System.Drawing.Color.DarkOrchid), THCG, cbTHCG);
+                CreateSeries(model, "OilTemp", Color.FromSDColor(System.Drawing.Color.Firebrick), OilTemp, cbOilTemp);
+                CreateSeries(model, "TDG", Color.FromSDColor(System.Drawing.Color.MediumSeaGreen), TDG, cbTDG);
+                CreateSeries(model, "TDCG", Color.FromSDColor(System.Drawing.Color.MediumVioletRed), TDCG, cbTDCG);
+                CreateSeries(model, "THCG", Color.FromSDColor(System.Drawing.Color.DarkOrchid), THCG, cbTHCG);
 
 
-                return aM;
+                return model;
             }
             else
             {
@@ -869,7 +869,7 @@ namespace BrimeVik
                 MarkerFill = color,
                 Title = GetString(name, name),
                 SeriesId = name,
-                IsVisible = box.IsChecked == true ? true : false
+                IsVisible = box.IsChecked == true
             };
             model.Series.Add(series);
         }
@@ -903,8 +903,8 @@ namespace BrimeVik
                     samples[i].RateIntervalInMonths = 0.0;
                     // The window runs from 24 months before this sample up to, but excluding, its
                     // own date. "found" requires at least one sample 4 or more months older.
-                    var lowerBound = samples[i].SampledDate.AddMonths(-4);
-                    var upperBound = samples[i].SampledDate.AddMonths(-24);
+                    var fourMonthsBack = samples[i].SampledDate.AddMonths(-4);
+                    var windowStart = samples[i].SampledDate.AddMonths(-24);
                     var minDate = samples[i].SampledDate;
                     var found = false;
                     
@@ -915,10 +915,10 @@ namespace BrimeVik
 
                         // Uses dates only, so older samples are found wherever they sit in the
                         // list, and samples sharing this date are excluded.
-                        if (sample.SampledDate >= upperBound && sample.SampledDate < samples[i].SampledDate)
+                        if (sample.SampledDate >= windowStart && sample.SampledDate < samples[i].SampledDate)
                         {
                             list.Add(sample);
-                            if (sample.SampledDate <= lowerBound)
+                            if (sample.SampledDate <= fourMonthsBack)
                             {
                                 found = true;
                             }
@@ -1105,8 +1105,8 @@ namespace BrimeVik
                 if (IsLimitExceeded(sample))
                 {
                     // True only when all five combustible gases have values.
-                    bool hasCombustibles = (sample.H2 != null && sample.C2H6 != null && sample.CH4 != null && sample.C2H2 != null && sample.C2H4 != null) ? true : false;
-                    sample.KeyGasFaultType = diagnosticTool.GetKeyGasFault(true, hasCombustibles, sample.H2, sample.C2H6, sample.CH4, sample.C2H2, sample.C2H4, sample.CO, (double)(sample.CalculatedTDCG == null ? 0 : sample.CalculatedTDCG), false, false);
+                    bool hasCombustibles = (sample.H2 != null && sample.C2H6 != null && sample.CH4 != null && sample.C2H2 != null && sample.C2H4 != null);
+                    sample.KeyGasFaultType = diagnosticTool.GetKeyGasFault(true, hasCombustibles, sample.H2, sample.C2H6, sample.CH4, sample.C2H2, sample.C2H4, sample.CO, sample.CalculatedTDCG ?? 0, false, false);
                     sample.KeyGasFault = GetString(sample.KeyGasFaultType.ToString(), "Missing Resource");
 
                     // A ratio is null instead of dividing when its denominator is zero or
@@ -1136,14 +1136,14 @@ namespace BrimeVik
             if (cbTransformerType.SelectedIndex == 1 && cbOilType.SelectedIndex == 1)
             {
                 // Missing gases count as 0 for the IEEE 1991 and 2019 conditions.
-                double h2 = sample.H2 == null ? 0 : (double)sample.H2;
-                double ch4 = sample.CH4 == null ? 0 : (double)sample.CH4;
-                double c2h2 = sample.C2H2 == null ? 0 : (double)sample.C2H2;
-                double c2h4 = sample.C2H4 == null ? 0 : (double)sample.C2H4;
-                double c2h6 = sample.C2H6 == null ? 0 : (double)sample.C2H6;
-                double co = sample.CO == null ? 0 : (double)sample.CO ;
-                double co2 = sample.CO2 == null ? 0 : (double)sample.CO2;
-                double tdcg = sample.CalculatedTDCG == null ? 0 : (double)sample.CalculatedTDCG;
+                double h2 = sample.H2 ?? 0;
+                double ch4 = sample.CH4 ?? 0;
+                double c2h2 = sample.C2H2 ?? 0;
+                double c2h4 = sample.C2H4 ?? 0;
+                double c2h6 = sample.C2H6 ?? 0;
+                double co = sample.CO ?? 0;
+                double co2 = sample.CO2 ?? 0;
+                double tdcg = sample.CalculatedTDCG ?? 0;
                 string message;
                 // message carries the gas names that are inserted into the translated condition
                 // text.
@@ -1157,7 +1157,6 @@ namespace BrimeVik
                     sample.IEEEConditionFault = GetString(sample.IEEEConditionType.ToString(), "Missing Resource");
                 }
 
-                message = null;
                 sample.IEEE2019ConditionType = diagnosticTool.GetIEEE2019Condition(sample, out message);
                 sample.ExtendedDiagDetails = null;
                 if (message != null)
@@ -1248,14 +1247,11 @@ namespace BrimeVik
         }
 
         /// <summary>
-        /// A null existing string returns newString without a separator. Assigning to the parameter
-        /// has no effect on the caller.
+        /// A null existing string returns newString without a separator.
         /// </summary>
         private string AppendString(string existingString, string newString, string separator)
         {
-            string result = existingString == null ? newString : existingString + separator + newString;
-            existingString = result;
-            return result;
+            return existingString == null ? newString : existingString + separator + newString;
 
         }
 
