@@ -672,7 +672,7 @@ namespace BrimeVik
             }
             return DuvalTriangleZone.NotApplicable;
         }
-        //Picks up resulting Duval Zone for analysis IndexChanged
+        //Picks up resulting Duval Zone in a child triangle
         private DuvalTriangleZone LocateChildDuvalZone(DuvalTriangle triangle, double? h2Rule, double? c2h6Rule, double? ch4Rule, double? c2h4Rule)
         {
             double pctH2;
